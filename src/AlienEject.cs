@@ -68,9 +68,8 @@ public class AlienEject : MovingObject
 
  		// Set up landing points
  		m_ImpactX = 0.3f;
- 		// Random.value is never below zero, so this nearly always picks 0.7 and the impact
- 		// stretches mostly along x.
- 		if ( Random.value > 0f )
+ 		// Even odds of 0.3 or 0.7, so the impact stretches along x or along y.
+ 		if ( Random.value > 0.5f )
  		{
  			m_ImpactX = 0.7f;
  		}
@@ -222,7 +221,7 @@ public class AlienEject : MovingObject
 				{
 					// Spreads the full impact stretch over m_ImpactTime; with defaults 0.4/0.06 ≈
 					// 6.7 scale per second.
-					dS = (m_ImapactScaleVar+m_MinImpactScale)/m_ImpactTime * Time.deltaTime;
+					float dS = (m_ImapactScaleVar+m_MinImpactScale)/m_ImpactTime * Time.deltaTime;
 
 					m_ImpactCountDown -= Time.deltaTime;
 

@@ -1,4 +1,4 @@
-using AdriftGame;
+using static AdriftGame;
 using UnityEngine;
 
 public class Laser : MovingObject 

@@ -1,0 +1,168 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// Runs a scene as the engine would, 60 frames a second, performs the actions in order and prints
+/// what a player would see and hear.
+///   dotnet run --project example -- SCENE ACTION...
+/// SCENE: menus, game, bonus or leaderboard. ACTION: wait:SECONDS, spawn:KIND, touch:X,Y[;X,Y...]
+/// (world units at depth 0), press:METHOD, pause, resume, shield, quit.
+/// </summary>
+public static class Program
+{
+	static GameObject s_Script;
+	static HashSet<SpriteText> s_TextsSeen = new HashSet<SpriteText>();
+
+	public static int Main(string[] args)
+	{
+		if (args.Length == 0)
+		{
+			System.Console.WriteLine("usage: SCENE [wait:S] [spawn:KIND] [touch:X,Y;X,Y] [press:METHOD] [pause] [resume] [shield] [quit]");
+			System.Console.WriteLine("kinds: " + string.Join(", ", BuildGameKinds()));
+			return 1;
+		}
+		Random.seed = 1;
+		s_Script = Scenes.Build(args[0]);
+		System.Console.WriteLine("scene " + args[0]);
+		Frames(1);
+		for (int i = 1; i < args.Length; i++)
+		{
+			System.Console.WriteLine("> " + args[i]);
+			Perform(args[i]);
+			Report();
+		}
+		return 0;
+	}
+
+	static IEnumerable<string> BuildGameKinds()
+	{
+		Scenes.BuildGame(false);
+		return Scenes.Prefabs.Keys;
+	}
+
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	public static void Perform(string action)
+	{
+		string[] parts = action.Split(new char[] { ':' }, 2);
+		string arg = parts.Length > 1 ? parts[1] : "";
+		switch (parts[0])
+		{
+		case "wait":
+			Frames(Mathf.RoundToInt(Number(arg) * 60));
+			break;
+		case "spawn":
+			s_Script.GetComponent<AdriftGame>().AddObjectToScene(Scenes.Prefabs[arg], Vector3.zero);
+			Frames(1);
+			break;
+		case "touch":
+			foreach (string point in arg.Split(';'))
+			{
+				string[] xy = point.Split(',');
+				Input.SetMouse(true, Camera.main.WorldToScreenPoint(new Vector3(Number(xy[0]), Number(xy[1]), 0)));
+				Frames(1);
+			}
+			Input.SetMouse(false, Input.mousePosition);
+			Frames(2);
+			break;
+		case "press":
+			s_Script.SendMessage(arg);
+			Frames(1);
+			break;
+		case "pause":
+		case "resume":
+			Host.Broadcast("OnApplicationPause", parts[0] == "pause");
+			Frames(1);
+			break;
+		case "shield":
+			s_Script.GetComponent<AdriftGame>().GetShield().SetShieldState(true);
+			Frames(1);
+			break;
+		case "quit":
+			Host.Broadcast("OnApplicationQuit");
+			break;
+		default:
+			throw new System.ArgumentException("unknown action " + action);
+		}
+	}
+
+	// Runs frames, printing what happens; a level that a script loads replaces the scene.
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Host.Frame();
+			foreach (string e in Host.Events)
+			{
+				System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  t={0:F2} {1}", Time.time, e));
+			}
+			Host.Events.Clear();
+			foreach (GameObject go in Host.Objects)
+			{
+				SpriteText text = go.GetComponent<SpriteText>();
+				if (text != null && go.active && text.Text != "" && s_TextsSeen.Add(text))
+				{
+					System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  t={0:F2} text \"{1}\" {2}", Time.time, text.Text, go.transform.position));
+				}
+			}
+			string level = Application.TakeLevelToLoad();
+			if (level != null)
+			{
+				s_Script = Scenes.Build(level);
+				System.Console.WriteLine("scene " + level);
+			}
+		}
+	}
+
+	static void Report()
+	{
+		AdriftGame game = s_Script.GetComponent<AdriftGame>();
+		List<string> shown = new List<string>();
+		foreach (GameObject go in Host.Objects)
+		{
+			if (!go.active)
+			{
+				continue;
+			}
+			MovingObject mo = go.GetComponent<MovingObject>();
+			SpriteText text = go.GetComponent<SpriteText>();
+			KitElement element = go.GetComponent<KitElement>();
+			if (mo != null)
+			{
+				shown.Add(mo.GetType().Name + " " + mo.GetState() + " " + go.transform.position);
+			}
+			else if (text != null && !text.IsHidden() && text.Text != "" && text.Color.a > 0f)
+			{
+				shown.Add("text \"" + text.Text + "\" " + go.transform.position);
+			}
+			else if (game == null && element != null && !element.IsHidden())
+			{
+				shown.Add(go.name + " " + go.transform.position + " alpha " + element.Color.a.ToString("F2", CultureInfo.InvariantCulture));
+			}
+		}
+		if (game != null)
+		{
+			int lives = 0, tanks = 0;
+			foreach (GameObject go in Host.Objects)
+			{
+				if (go.name.StartsWith("Life") && go.active)
+				{
+					lives++;
+				}
+				if (go.GetComponent<ChargeTank>() != null && go.GetComponent<PackedSprite>().CurAnimIndex == 1)
+				{
+					tanks++;
+				}
+			}
+			shown.Add("lives " + lives + ", charge tanks " + tanks + ", state " + game.GetGameState());
+		}
+		foreach (string line in shown)
+		{
+			System.Console.WriteLine("  " + line);
+		}
+	}
+}
