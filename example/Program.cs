@@ -7,7 +7,7 @@ using UnityEngine;
 /// what a player would see and hear.
 ///   dotnet run --project example -- SCENE ACTION...
 /// SCENE: menus, game, bonus or leaderboard. ACTION: wait:SECONDS, spawn:KIND, touch:X,Y[;X,Y...]
-/// (world units at depth 0), press:METHOD, pause, resume, shield, quit.
+/// (world units at depth 0), press:METHOD, toggle:NAME (a toggle button), pause, resume, shield, quit.
 /// </summary>
 public static class Program
 {
@@ -18,7 +18,7 @@ public static class Program
 	{
 		if (args.Length == 0)
 		{
-			System.Console.WriteLine("usage: SCENE [wait:S] [spawn:KIND] [touch:X,Y;X,Y] [press:METHOD] [pause] [resume] [shield] [quit]");
+			System.Console.WriteLine("usage: SCENE [wait:S] [spawn:KIND] [touch:X,Y;X,Y] [press:METHOD] [toggle:NAME] [pause] [resume] [shield] [quit]");
 			System.Console.WriteLine("kinds: " + string.Join(", ", BuildGameKinds()));
 			return 1;
 		}
@@ -56,7 +56,7 @@ public static class Program
 			Frames(Mathf.RoundToInt(Number(arg) * 60));
 			break;
 		case "spawn":
-			s_Script.GetComponent<AdriftGame>().AddObjectToScene(Scenes.Prefabs[arg], Vector3.zero);
+			Spawn(arg);
 			Frames(1);
 			break;
 		case "touch":
@@ -71,6 +71,10 @@ public static class Program
 			break;
 		case "press":
 			s_Script.SendMessage(arg);
+			Frames(1);
+			break;
+		case "toggle":
+			GameObject.Find(arg).GetComponent<UIStateToggleBtn>().ToggleState();
 			Frames(1);
 			break;
 		case "pause":
@@ -90,6 +94,31 @@ public static class Program
 		}
 	}
 
+	// Puts an object in play as a wave would: a portolet rises from the bottom toward the
+	// abductor, a mech or mine starts high, a meteor is launched.
+	public static GameObject Spawn(string kind)
+	{
+		Vector3 pos = Vector3.zero;
+		if (kind == "Portolet")
+		{
+			pos.y = -9f;
+		}
+		else if (kind == "Mech" || kind == "Mine")
+		{
+			pos.y = 5f;
+		}
+		GameObject go = s_Script.GetComponent<AdriftGame>().AddObjectToScene(Scenes.Prefabs[kind], pos);
+		if (kind == "Portolet")
+		{
+			go.GetComponent<Portolet>().SetTarget(GameObject.Find("Abductor"));
+		}
+		else if (kind == "Meteor")
+		{
+			go.GetComponent<Meteor>().Launch();
+		}
+		return go;
+	}
+
 	// Runs frames, printing what happens; a level that a script loads replaces the scene.
 	static void Frames(int count)
 	{
@@ -104,7 +133,7 @@ public static class Program
 			foreach (GameObject go in Host.Objects)
 			{
 				SpriteText text = go.GetComponent<SpriteText>();
-				if (text != null && go.active && text.Text != "" && s_TextsSeen.Add(text))
+				if (text != null && go.active && text.Text != "" && !InRow(go) && s_TextsSeen.Add(text))
 				{
 					System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  t={0:F2} text \"{1}\" {2}", Time.time, text.Text, go.transform.position));
 				}
@@ -118,20 +147,30 @@ public static class Program
 		}
 	}
 
+	static bool InRow(GameObject go)
+	{
+		return go.transform.parent != null && go.transform.parent.gameObject.GetComponent<UIListItemContainer>() != null;
+	}
+
 	static void Report()
 	{
 		AdriftGame game = s_Script.GetComponent<AdriftGame>();
 		List<string> shown = new List<string>();
 		foreach (GameObject go in Host.Objects)
 		{
-			if (!go.active)
+			if (!go.active || InRow(go))
 			{
 				continue;
 			}
 			MovingObject mo = go.GetComponent<MovingObject>();
 			SpriteText text = go.GetComponent<SpriteText>();
 			KitElement element = go.GetComponent<KitElement>();
-			if (mo != null)
+			UIListItemContainer row = go.GetComponent<UIListItemContainer>();
+			if (row != null)
+			{
+				shown.Add(go.name + ": " + row.GetTextElement("Rank").Text + " " + row.GetTextElement("Score").Text + " " + row.GetTextElement("Wave").Text);
+			}
+			else if (mo != null)
 			{
 				shown.Add(mo.GetType().Name + " " + mo.GetState() + " " + go.transform.position);
 			}

@@ -80,9 +80,7 @@ public static class Scenes
 	static GameObject LaserPrefab(string name)
 	{
 		GameObject go = Prefab(name);
-		PackedSprite sprite = go.AddComponent<PackedSprite>();
-		sprite.width = 0.2f;
-		sprite.height = 0.5f;
+		Sprite(go, 0.2f, 0.5f);
 		go.AddComponent<TrailRenderer>().time = 0.3f;
 		go.AddComponent<Laser>();
 		return go;
@@ -201,6 +199,7 @@ public static class Scenes
 		alien.AddComponent<AlienEject>();
 		Prefabs["AlienEject"] = alien;
 
+		Make("Abductor", 0, 8.5f, null);
 		GameObject portolet = Prefab("Portolet");
 		Sprite(portolet, 1f, 1.5f, Anim("port1"), Anim("port2"), Anim("toilet"));
 		portolet.AddComponent<Portolet>();
@@ -230,9 +229,7 @@ public static class Scenes
 		Prefabs["SpacePig"] = pig;
 
 		GameObject star = Prefab("ShootingStar");
-		PackedSprite starSprite = star.AddComponent<PackedSprite>();
-		starSprite.width = 0.3f;
-		starSprite.height = 0.3f;
+		Sprite(star, 0.3f, 0.3f);
 		star.AddComponent<TrailRenderer>().time = 0.5f;
 		star.AddComponent<ShootingStar>().m_MoveSpeed = 8f;
 		Prefabs["ShootingStar"] = star;

@@ -64,7 +64,7 @@ public class AdriftGame : MonoBehaviour
 	public LivesGUI m_LivesGUI;
 	public GameObject m_PointText;
 
-	public float m_Gravity = -1.0f;
+	public float m_Gravity = -0.2f;
 	public bool m_SpecialLevel;
 	public bool m_WaveScripted;
 	public int m_Wave = 1;

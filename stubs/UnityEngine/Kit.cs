@@ -152,9 +152,10 @@ public class UIListItemContainer : MonoBehaviour
 	}
 }
 
-// Items are copies of a prefab, kept as children of the list in order.
+// Items are copies of a prefab, kept as children of the list in order, one below the other.
 public class UIScrollList : MonoBehaviour
 {
+	public float itemSpacing = 0.8f;
 	List<GameObject> m_Items = new List<GameObject>();
 
 	public int Count { get { return m_Items.Count; } }
@@ -163,6 +164,7 @@ public class UIScrollList : MonoBehaviour
 	{
 		GameObject item = (GameObject)Instantiate(prefab);
 		item.transform.parent = transform;
+		item.transform.localPosition = new Vector3(0f, -itemSpacing * m_Items.Count, 0f);
 		m_Items.Add(item);
 		return item.GetComponent<UIListItemContainer>();
 	}
