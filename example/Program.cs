@@ -56,7 +56,7 @@ public static class Program
 			Frames(Mathf.RoundToInt(Number(arg) * 60));
 			break;
 		case "spawn":
-			Spawn(arg);
+			Spawn(s_Script.GetComponent<AdriftGame>(), arg);
 			Frames(1);
 			break;
 		case "touch":
@@ -96,7 +96,7 @@ public static class Program
 
 	// Puts an object in play as a wave would: a portolet rises from the bottom toward the
 	// abductor, a mech or mine starts high, a meteor is launched.
-	public static GameObject Spawn(string kind)
+	public static GameObject Spawn(AdriftGame game, string kind)
 	{
 		Vector3 pos = Vector3.zero;
 		if (kind == "Portolet")
@@ -107,7 +107,7 @@ public static class Program
 		{
 			pos.y = 5f;
 		}
-		GameObject go = s_Script.GetComponent<AdriftGame>().AddObjectToScene(Scenes.Prefabs[kind], pos);
+		GameObject go = game.AddObjectToScene(Scenes.Prefabs[kind], pos);
 		if (kind == "Portolet")
 		{
 			go.GetComponent<Portolet>().SetTarget(GameObject.Find("Abductor"));

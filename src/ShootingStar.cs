@@ -56,6 +56,8 @@ public class ShootingStar : MovingObject {
 		
 		case AdriftGame.ObjectState.ALIVE:
 			Move();
+			// Leaving the screen skips DYING, so the trail's time counts from here.
+			m_fDeadTime = Time.time;
 			CheckIfOffscreen();
 			break;
 

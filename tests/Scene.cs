@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,12 +17,12 @@ public static class Scene
 		string path = Path.Combine(Path.GetTempPath(), "adrift-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
 		System.Environment.SetEnvironmentVariable("ADRIFT_PREFS", path);
 		PlayerPrefs.Load();
+		UnityEngine.Random.seed = 3;
 	}
 
 	public static AdriftGame Game(bool special = false)
 	{
 		NewPrefs();
-		UnityEngine.Random.seed = 3;
 		AdriftGame game = Scenes.BuildGame(special);
 		Run(0.05f);
 		return game;
@@ -44,10 +46,70 @@ public static class Scene
 		}
 	}
 
+	// Put in play the way the example's spawn action does, then one frame.
 	public static T Spawn<T>(AdriftGame game, string kind) where T : MovingObject
 	{
-		GameObject go = game.AddObjectToScene(Scenes.Prefabs[kind], Vector3.zero);
+		GameObject go = Program.Spawn(game, kind);
 		Host.Frame();
 		return go.GetComponent<T>();
+	}
+
+	public static List<T> All<T>() where T : class
+	{
+		List<T> found = new List<T>();
+		foreach (GameObject go in Host.Objects)
+		{
+			if (go.GetComponent<T>() != null)
+			{
+				found.Add(go.GetComponent<T>());
+			}
+		}
+		return found;
+	}
+
+	public static int Count(string text)
+	{
+		return Host.Events.FindAll(e => e == text).Count;
+	}
+
+	public static object Get(object obj, string field)
+	{
+		for (System.Type t = obj.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				return f.GetValue(obj);
+			}
+		}
+		throw new System.ArgumentException(field);
+	}
+
+	// Moves an object to a point, as its own motion would have.
+	public static void Place(MovingObject mo, float x, float y)
+	{
+		mo.transform.position = new Vector3(x, y, mo.transform.position.z);
+		mo.SetInitialPosition();
+	}
+
+	public static void Finger(bool down, Vector3 world)
+	{
+		Input.SetMouse(down, Camera.main.WorldToScreenPoint(world));
+		Host.Frame();
+	}
+
+	public static int Lives(AdriftGame game)
+	{
+		int lives = 0;
+		foreach (GameObject icon in new GameObject[] { game.m_LivesGUI.m_Life_1, game.m_LivesGUI.m_Life_2, game.m_LivesGUI.m_Life_3 })
+		{
+			lives += icon.active ? 1 : 0;
+		}
+		return lives;
+	}
+
+	public static AudioSource Source(string clip)
+	{
+		return All<AudioSource>().Find(a => a.clip.name == clip);
 	}
 }
