@@ -10,7 +10,6 @@ namespace UnityEngine
 		public float z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0f) { }
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -112,7 +111,6 @@ namespace UnityEngine
 
 		public void SetMinMax(Vector3 min, Vector3 max) { size = max - min; center = min + size * 0.5f; }
 		public void Expand(Vector3 amount) { size += amount; }
-		public void Expand(float amount) { size += new Vector3(amount, amount, amount); }
 
 		public bool Contains(Vector3 p)
 		{

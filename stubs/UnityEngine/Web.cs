@@ -41,7 +41,6 @@ namespace UnityEngine
 			try { m_Task.Wait(); } catch (System.AggregateException) { }
 		}
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
 		public string text { get { return m_Task.IsCompletedSuccessfully ? m_Task.Result : ""; } }
 		public string error { get { return m_Task.IsFaulted ? m_Task.Exception.InnerException.Message : null; } }
 	}
