@@ -109,7 +109,7 @@ public class EnemyTests
 		Assert.Equal(1, Scene.Count("sound MineSplit"));
 		Assert.InRange(Scene.All<Mine>().Count, 2, 6);
 		Assert.All(Scene.All<Mine>(), mine => Assert.True((bool)Scene.Get(mine, "m_bIsFrozen")));
-		Assert.Null(dropper ? dropper : null);
+		Assert.True(dropper == null);
 
 		MineDropper onShield = Scene.Spawn<MineDropper>(game, "MineDropper");
 		game.GetShield().SetShieldState(true);
