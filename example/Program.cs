@@ -197,7 +197,7 @@ public static class Program
 					tanks++;
 				}
 			}
-			shown.Add("lives " + lives + ", charge tanks " + tanks + ", state " + game.GetGameState());
+			shown.Add("lives " + lives + ", charge tanks " + tanks + ", wave " + game.m_Wave + ", state " + game.GetGameState());
 		}
 		foreach (string line in shown)
 		{

@@ -234,6 +234,10 @@ public static class Scenes
 		star.AddComponent<ShootingStar>().m_MoveSpeed = 8f;
 		Prefabs["ShootingStar"] = star;
 
+		// Portolet's abductor is not in the game; carriers and droppers put mechs and mines in play.
+		string[] waves = special ? new string[] { "SpaceCow", "SpacePig" } : new string[] { "Carrier", "MineDropper", "Meteor", "Ally", "AlienEject", "ChargeSatellite", "FreezeSatellite", "DeathSatellite", "ShootingStar" };
+		game.m_WaveObjects = System.Array.ConvertAll(waves, kind => Prefabs[kind]);
+
 		return game;
 	}
 

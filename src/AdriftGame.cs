@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class AdriftGame : MonoBehaviour
 {
 	private const string m_GameKey = "GameValue";
+	private const string m_SoundKey = "SoundValue";
 
 	public enum GameType
 	{
@@ -63,6 +64,7 @@ public class AdriftGame : MonoBehaviour
 	public ChargeMeter m_ChargeMeter;
 	public LivesGUI m_LivesGUI;
 	public GameObject m_PointText;
+	public GameObject[] m_WaveObjects = new GameObject[0];
 
 	public float m_Gravity = -0.2f;
 	public bool m_SpecialLevel;
@@ -74,13 +76,19 @@ public class AdriftGame : MonoBehaviour
 	private int m_nScore;
 	private int m_nLives = 3;
 	private int m_nShotLevel;
-	private Satellite.SatelliteType m_ChargeType = Satellite.SatelliteType.CHARGE;
+	private bool m_bWaveSent;
+	// The charges running, first started first; each lasts m_ChargeTime, so they end in this order.
+	private List<Satellite.SatelliteType> m_Charges = new List<Satellite.SatelliteType>();
 
 	private List<GameObject> m_Objects = new List<GameObject>();
 
 	void Start()
 	{
 		m_GameType = (GameType)PlayerPrefs.GetInt(m_GameKey);
+		if (PlayerPrefs.HasKey(m_SoundKey))
+		{
+			m_SoundManager.SetVolume(PlayerPrefs.GetFloat(m_SoundKey));
+		}
 		m_GameState = GameState.GAME_PLAYING;
 	}
 
@@ -98,12 +106,18 @@ public class AdriftGame : MonoBehaviour
 
 	void Update()
 	{
-		m_Objects.RemoveAll(obj => obj == null);
+		m_Objects.RemoveAll(obj => obj == null || !obj.active);
 
 		if (m_GameState != GameState.GAME_PLAYING)
 		{
 			return;
 		}
+
+		if (m_Objects.Count == 0 && m_WaveObjects.Length > 0)
+		{
+			StartWave();
+		}
+		CheckMines();
 
 		// A finger on the screen marks what lies under it; lifting it fires at all that is marked.
 		if (Input.GetMouseButton(0))
@@ -122,6 +136,47 @@ public class AdriftGame : MonoBehaviour
 				}
 			}
 			m_Station.Shoot(invaders.ToArray());
+		}
+	}
+
+	// Wave n puts n + 2 of the scene's wave objects in play; each places itself in its Start.
+	private void StartWave()
+	{
+		if (m_bWaveSent)
+		{
+			m_Wave++;
+		}
+		m_bWaveSent = true;
+
+		for (int i = 0; i < m_Wave + 2; i++)
+		{
+			GameObject prefab = m_WaveObjects[Random.Range(0, m_WaveObjects.Length)];
+			Meteor meteor = AddObjectToScene(prefab, prefab.transform.position).GetComponent<Meteor>();
+			if (meteor != null)
+			{
+				meteor.Launch();
+			}
+		}
+	}
+
+	// A mine whose blast area reaches its target blows up there: a charged miss.
+	private void CheckMines()
+	{
+		foreach (GameObject obj in m_Objects)
+		{
+			Mine mine = obj.GetComponent<Mine>();
+			if (mine == null || mine.GetState() >= ObjectState.DYING)
+			{
+				continue;
+			}
+
+			Vector3 target = mine.m_Target.transform.position;
+			target.z = obj.transform.position.z;
+			if (mine.GetBlastRect().Contains(target))
+			{
+				mine.SetState(ObjectState.DYING);
+				HitOrMiss(mine, -100);
+			}
 		}
 	}
 
@@ -183,9 +238,10 @@ public class AdriftGame : MonoBehaviour
 		return m_WaveScripted;
 	}
 
+	// On the special level lasers hit nothing but space cows and pigs, which they save.
 	public bool SpecialLevel(MovingObject obj)
 	{
-		return m_SpecialLevel;
+		return m_SpecialLevel && !(obj is SpaceCow) && !(obj is SpacePig);
 	}
 
 	public Shield GetShield()
@@ -262,6 +318,7 @@ public class AdriftGame : MonoBehaviour
 			{
 				m_GameState = GameState.GAME_OVER;
 				HighScores.AddScore(m_GameType, m_nScore, m_Wave);
+				Application.LoadLevel("leaderboard");
 			}
 		}
 	}
@@ -307,7 +364,7 @@ public class AdriftGame : MonoBehaviour
 
 	public void ChargeStart(Satellite.SatelliteType type)
 	{
-		m_ChargeType = type;
+		m_Charges.Add(type);
 		m_Station.SetChargeType(type);
 
 		switch (type)
@@ -327,10 +384,13 @@ public class AdriftGame : MonoBehaviour
 
 	public void ChargeDone()
 	{
-		switch (m_ChargeType)
+		Satellite.SatelliteType type = m_Charges[0];
+		m_Charges.RemoveAt(0);
+
+		switch (type)
 		{
 		case Satellite.SatelliteType.FREEZE:
-			FreezeAll(false);
+			FreezeAll(m_Charges.Contains(Satellite.SatelliteType.FREEZE));
 			break;
 		case Satellite.SatelliteType.DEATH:
 			foreach (GameObject obj in m_Objects.ToArray())
@@ -344,8 +404,7 @@ public class AdriftGame : MonoBehaviour
 			break;
 		}
 
-		m_ChargeType = Satellite.SatelliteType.CHARGE;
-		m_Station.SetChargeType(Satellite.SatelliteType.CHARGE);
+		m_Station.SetChargeType(m_Charges.Count > 0 ? m_Charges[m_Charges.Count - 1] : Satellite.SatelliteType.CHARGE);
 	}
 
 	private void FreezeAll(bool freeze)

@@ -136,6 +136,10 @@ public class EnemyTests
 		Assert.True((target - mine.transform.position).magnitude < distance);
 		Assert.True(mine.GetComponent<PackedSprite>().GetCurAnim().framerate > fps);
 		Assert.True(mine.GetBlastRect().size.x > mine.GetComponent<PackedSprite>().width);
+
+		Scene.Until(() => mine == null, 10);
+		Assert.Equal(1, Scene.Count("sound ExplodeMine"));
+		Assert.Equal(2, Scene.Lives(game));
 	}
 
 	[Fact]

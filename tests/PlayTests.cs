@@ -67,9 +67,13 @@ public class PlayTests
 
 		game = Scene.Game(true);
 		SpaceCow cow = Scene.Spawn<SpaceCow>(game, "SpaceCow");
-		laser = Shoot(game, cow);
+		Shoot(game, cow);
+		Scene.Until(() => cow.GetComponent<PackedSprite>().CurAnimIndex == 2, 1);
+		MineDropper spared = Scene.Spawn<MineDropper>(game, "MineDropper");
+		Scene.Place(spared, 0f, 5f);
+		laser = Shoot(game, spared);
 		Scene.Until(() => laser.GetState() == AdriftGame.ObjectState.DEAD, 1);
-		Assert.Equal(AdriftGame.ObjectState.TARGETED, cow.GetState());
+		Assert.Equal(AdriftGame.ObjectState.TARGETED, spared.GetState());
 	}
 
 	static SpriteText LastText()
@@ -82,8 +86,7 @@ public class PlayTests
 	{
 		Scene.NewPrefs();
 		PlayerPrefs.SetInt("GameValue", 1);
-		AdriftGame game = Scenes.BuildGame(false);
-		Scene.Run(0.05f);
+		AdriftGame game = Scene.Start(false, false);
 
 		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
 		dropper.SetMultiplier(350);
@@ -100,6 +103,7 @@ public class PlayTests
 			Assert.Equal(lives, Scene.Lives(game));
 		}
 		Assert.Equal(AdriftGame.GameState.GAME_OVER, game.GetGameState());
+		Assert.Equal("leaderboard", Application.TakeLevelToLoad());
 		HighScores scores = new GameObject().AddComponent<HighScores>();
 		Assert.Equal(50, scores.GetHighestScoreOfType(AdriftGame.GameType.TIMED).m_Score);
 		Assert.Null(scores.GetHighestScoreOfType(AdriftGame.GameType.ARCADE));
@@ -120,24 +124,25 @@ public class PlayTests
 		}
 		Assert.Equal(5, Scene.All<ChargeTank>().FindAll(t => t.GetComponent<PackedSprite>().CurAnimIndex == 1).Count);
 
+		// A death charge starts while a freeze runs: each ends with its own type.
 		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
 		Satellite freeze = Scene.Spawn<Satellite>(game, "FreezeSatellite");
 		freeze.SetState(AdriftGame.ObjectState.TOUCHED);
 		Host.Frame();
 		Assert.Equal("freeze", particles.materials[0].name);
 		float y = dropper.transform.position.y;
-		Scene.Run(2f);
-		Assert.Equal(y, dropper.transform.position.y);
 		Scene.Run(1.5f);
-		Assert.Equal("charge", particles.materials[0].name);
-		Assert.True(dropper.transform.position.y < y);
-
 		Satellite death = Scene.Spawn<Satellite>(game, "DeathSatellite");
 		death.SetState(AdriftGame.ObjectState.TOUCHED);
 		Host.Frame();
 		Assert.Equal("death", particles.materials[0].name);
-		Scene.Run(3.5f);
+		Assert.Equal(y, dropper.transform.position.y);
+		Scene.Run(1.8f);
+		Assert.Equal("death", particles.materials[0].name);
+		Assert.True(dropper.transform.position.y < y);
+		Scene.Run(1.5f);
 		Assert.True(dropper == null);
+		Assert.Equal("charge", particles.materials[0].name);
 		Assert.True(death && freeze);
 	}
 
@@ -171,7 +176,10 @@ public class PlayTests
 	[Fact]
 	public void G18_LoopsPauseAndResumeOneShotsFinishGameOverStopsLoopsTheBeamCountsAndVolumeClamps()
 	{
-		AdriftGame game = Scene.Game();
+		Scene.NewPrefs();
+		PlayerPrefs.SetFloat("SoundValue", 0.4f);
+		AdriftGame game = Scene.Start(false, false);
+		Assert.Equal(0.4f, Scene.Source("Laser").volume);
 		SoundManager sound = game.m_SoundManager;
 		sound.PlaySound(SoundManager.SoundTypes.SHIELD_EARTH);
 		sound.PlaySound(SoundManager.SoundTypes.LASER);
@@ -263,6 +271,21 @@ public class PlayTests
 		Assert.True(Mathf.Abs(SmoothRandom.Get(10000f) - f) < 0.1f);
 		Scene.Run(2f);
 		Assert.True((SmoothRandom.GetVector3(100f) - a).magnitude > 0.1f);
+	}
+
+	[Fact]
+	public void G22_ANewGameSendsWaveOnesThreeObjectsAndWhenTheyAreClearedWaveTwoBringsFour()
+	{
+		Scene.NewPrefs();
+		AdriftGame game = Scene.Start(false, true);
+		Assert.Equal(3, Scene.All<MovingObject>().Count);
+		foreach (MovingObject mo in Scene.All<MovingObject>())
+		{
+			Object.Destroy(mo.gameObject);
+		}
+		Scene.Run(0.05f);
+		Assert.Equal(4, Scene.All<MovingObject>().Count);
+		Assert.Equal(2, game.m_Wave);
 	}
 
 	[Fact]

@@ -23,7 +23,17 @@ public static class Scene
 	public static AdriftGame Game(bool special = false)
 	{
 		NewPrefs();
+		return Start(special, false);
+	}
+
+	// Builds and starts a game scene; without waves only what a test puts in play is in play.
+	public static AdriftGame Start(bool special, bool waves)
+	{
 		AdriftGame game = Scenes.BuildGame(special);
+		if (!waves)
+		{
+			game.m_WaveObjects = new GameObject[0];
+		}
 		Run(0.05f);
 		return game;
 	}

@@ -154,5 +154,8 @@ namespace UnityEngine
 		public static float value { get { return (float)(s_Random.Next(0, (1 << 24) + 1) / (double)(1 << 24)); } }
 
 		public static float Range(float min, float max) { return min + value * (max - min); }
+
+		// min included, max left out.
+		public static int Range(int min, int max) { return s_Random.Next(min, max); }
 	}
 }
