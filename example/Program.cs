@@ -7,7 +7,8 @@ using UnityEngine;
 /// what a player would see and hear.
 ///   dotnet run --project example -- SCENE ACTION...
 /// SCENE: menus, game, bonus or leaderboard. ACTION: wait:SECONDS, spawn:KIND, touch:X,Y[;X,Y...]
-/// (world units at depth 0), press:METHOD, toggle:NAME (a toggle button), pause, resume, shield, quit.
+/// (world units at depth 0), press:METHOD, toggle:NAME (a toggle button), slide:NAME=VALUE (a slider),
+/// pause, resume, shield, quit.
 /// </summary>
 public static class Program
 {
@@ -18,14 +19,14 @@ public static class Program
 	{
 		if (args.Length == 0)
 		{
-			System.Console.WriteLine("usage: SCENE [wait:S] [spawn:KIND] [touch:X,Y;X,Y] [press:METHOD] [toggle:NAME] [pause] [resume] [shield] [quit]");
+			System.Console.WriteLine("usage: SCENE [wait:S] [spawn:KIND] [touch:X,Y;X,Y] [press:METHOD] [toggle:NAME] [slide:NAME=VALUE] [pause] [resume] [shield] [quit]");
 			System.Console.WriteLine("kinds: " + string.Join(", ", BuildGameKinds()));
 			return 1;
 		}
 		Random.seed = 1;
-		s_Script = Scenes.Build(args[0]);
-		System.Console.WriteLine("scene " + args[0]);
+		Open(args[0]);
 		Frames(1);
+		Report();
 		for (int i = 1; i < args.Length; i++)
 		{
 			System.Console.WriteLine("> " + args[i]);
@@ -33,6 +34,14 @@ public static class Program
 			Report();
 		}
 		return 0;
+	}
+
+	// Builds the level's scene and returns the object that carries its script.
+	public static GameObject Open(string level)
+	{
+		s_Script = Scenes.Build(level);
+		System.Console.WriteLine("scene " + level);
+		return s_Script;
 	}
 
 	static IEnumerable<string> BuildGameKinds()
@@ -75,6 +84,13 @@ public static class Program
 			break;
 		case "toggle":
 			GameObject.Find(arg).GetComponent<UIStateToggleBtn>().ToggleState();
+			s_Script.SendMessage(Scenes.Controls[arg]);
+			Frames(1);
+			break;
+		case "slide":
+			string[] slide = arg.Split('=');
+			GameObject.Find(slide[0]).GetComponent<UISlider>().Value = Number(slide[1]);
+			s_Script.SendMessage(Scenes.Controls[slide[0]]);
 			Frames(1);
 			break;
 		case "pause":
@@ -141,10 +157,14 @@ public static class Program
 			string level = Application.TakeLevelToLoad();
 			if (level != null)
 			{
-				s_Script = Scenes.Build(level);
-				System.Console.WriteLine("scene " + level);
+				Open(level);
 			}
 		}
+	}
+
+	static string Format(float f)
+	{
+		return f.ToString("F2", CultureInfo.InvariantCulture);
 	}
 
 	static bool InRow(GameObject go)
@@ -180,7 +200,7 @@ public static class Program
 			}
 			else if (game == null && element != null && !element.IsHidden())
 			{
-				shown.Add(go.name + " " + go.transform.position + " alpha " + element.Color.a.ToString("F2", CultureInfo.InvariantCulture));
+				shown.Add(go.name + " " + go.transform.position + " alpha " + Format(element.Color.a));
 			}
 		}
 		if (game != null)
@@ -198,6 +218,23 @@ public static class Program
 				}
 			}
 			shown.Add("lives " + lives + ", charge tanks " + tanks + ", wave " + game.m_Wave + ", state " + game.GetGameState());
+		}
+		else
+		{
+			foreach (GameObject go in Host.Objects)
+			{
+				UISlider slider = go.GetComponent<UISlider>();
+				UIStateToggleBtn toggle = go.GetComponent<UIStateToggleBtn>();
+				if (slider != null)
+				{
+					shown.Add(go.name + " value " + Format(slider.Value));
+				}
+				else if (toggle != null)
+				{
+					shown.Add(go.name + " state " + toggle.StateNum);
+				}
+			}
+			shown.Add("volumes: music " + Format(s_Script.audio.volume) + ", Camera " + Format(GameObject.Find("Camera").audio.volume) + ", PanelManager " + Format(GameObject.Find("PanelManager").audio.volume));
 		}
 		foreach (string line in shown)
 		{

@@ -12,6 +12,9 @@ public static class Scenes
 	// The game scene's prefab for each kind that `spawn:KIND` names.
 	public static Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
 
+	// The method that each slider or toggle button sends to the scene's script when it is used.
+	public static Dictionary<string, string> Controls = new Dictionary<string, string>();
+
 	// Builds the named level's scene and returns the object that carries its script.
 	public static GameObject Build(string level)
 	{
@@ -46,6 +49,12 @@ public static class Scenes
 		sprite.animations = anims;
 		go.AddComponent<Renderer>().m_Size = new Vector3(width, height, 0.1f);
 		return sprite;
+	}
+
+	static T Control<T>(string name, float x, float y, Transform parent, string method) where T : Component, new()
+	{
+		Controls[name] = method;
+		return Make(name, x, y, parent).AddComponent<T>();
 	}
 
 	static GameObject Prefab(string name)
@@ -301,9 +310,9 @@ public static class Scenes
 		script.m_BuyFullVersion = buy;
 		script.m_FreeText = free;
 		script.m_MenuMusic = music;
-		script.m_MusicSlider = Make("MusicSlider", 0, 2, options).AddComponent<UISlider>();
-		script.m_SoundSlider = Make("SoundSlider", 0, 0, options).AddComponent<UISlider>();
-		script.m_TipsToggle = Make("TipsToggle", 0, -2, options).AddComponent<UIStateToggleBtn>();
+		script.m_MusicSlider = Control<UISlider>("MusicSlider", 0, 2, options, "MusicSliderChanged");
+		script.m_SoundSlider = Control<UISlider>("SoundSlider", 0, 0, options, "SoundSliderChanged");
+		script.m_TipsToggle = Control<UIStateToggleBtn>("TipsToggle", 0, -2, options, "TipsToggle");
 		script.m_PanelManager = panels.GetComponent<UIPanelManager>();
 		return script;
 	}
@@ -337,8 +346,8 @@ public static class Scenes
 		script.m_ScoreListContainer = Row("ScoreRow");
 		script.m_ScoreListContainerHighlight = Row("ScoreRowHighlight");
 		script.m_ScoreList = Make("ScoreList", 0, 4, scores).AddComponent<UIScrollList>();
-		script.m_TypeToggle = Make("TypeToggle", -3, 8, scores).AddComponent<UIStateToggleBtn>();
-		script.m_ScoreToggle = Make("ScoreToggle", 3, 8, scores).AddComponent<UIStateToggleBtn>();
+		script.m_TypeToggle = Control<UIStateToggleBtn>("TypeToggle", -3, 8, scores, "ShowScores");
+		script.m_ScoreToggle = Control<UIStateToggleBtn>("ScoreToggle", 3, 8, scores, "ShowScores");
 		script.m_PanelManager = panels.GetComponent<UIPanelManager>();
 		return script;
 	}

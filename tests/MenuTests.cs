@@ -64,26 +64,26 @@ public class MenuTests
 	public void M3_OptionsSetTheVolumesAndTipsAndQuittingSavesThemForTheNextStart()
 	{
 		Settings(1f, 1f, 1);
-		MainMenu menu = Menus(0.05f);
-		menu.gameObject.SendMessage("GotoOptions");
+		MainMenu menu = Program.Open("menus").GetComponent<MainMenu>();
+		Scene.Run(0.05f);
+		Program.Perform("press:GotoOptions");
 		Assert.True(GameObject.Find("OptionsMenu") && !GameObject.Find("MainMenu"));
-		menu.m_MusicSlider.Value = 0.2f;
-		menu.gameObject.SendMessage("MusicSliderChanged");
-		menu.m_SoundSlider.Value = 0.7f;
-		menu.gameObject.SendMessage("SoundSliderChanged");
-		menu.gameObject.SendMessage("TipsButton");
+		Program.Perform("slide:MusicSlider=0.2");
+		Program.Perform("slide:SoundSlider=0.7");
+		Program.Perform("press:TipsButton");
 		Assert.Equal(0.2f, menu.audio.volume);
 		Assert.Equal(0.7f, GameObject.Find("Camera").audio.volume);
 		Assert.Equal(0, menu.m_TipsToggle.StateNum);
-		menu.gameObject.SendMessage("GotoMain");
+		Program.Perform("toggle:TipsToggle");
+		Program.Perform("press:GotoMain");
 		Assert.True(GameObject.Find("MainMenu") && !GameObject.Find("OptionsMenu"));
 
-		Host.Broadcast("OnApplicationQuit");
+		Program.Perform("quit");
 		PlayerPrefs.Load();
 		menu = Menus(0.05f);
 		Assert.Equal(0.2f, menu.m_MusicSlider.Value);
 		Assert.Equal(0.7f, menu.m_SoundSlider.Value);
-		Assert.Equal(0, menu.m_TipsToggle.StateNum);
+		Assert.Equal(1, menu.m_TipsToggle.StateNum);
 	}
 
 	[Fact]
@@ -183,7 +183,7 @@ public class MenuTests
 
 	static Leaderboard Board()
 	{
-		Leaderboard board = Scenes.BuildLeaderboard();
+		Leaderboard board = Program.Open("leaderboard").GetComponent<Leaderboard>();
 		Scene.Run(0.05f);
 		return board;
 	}
@@ -200,8 +200,7 @@ public class MenuTests
 		Leaderboard board = Board();
 		Assert.Equal(new List<string> { "1. 120 3", "2. 90 1", "3. 50 2" }, Rows(board));
 
-		board.m_TypeToggle.ToggleState();
-		board.gameObject.SendMessage("ShowScores");
+		Program.Perform("toggle:TypeToggle");
 		Assert.Equal(new List<string> { "1. 70 4" }, Rows(board));
 	}
 
@@ -219,17 +218,13 @@ public class MenuTests
 		HighScores.AddScore(AdriftGame.GameType.ARCADE, 40, 1);
 		HighScores.RemoveCameFrom();
 		Leaderboard board = Board();
-		board.m_ScoreToggle.SetToggleState(1);
-		board.gameObject.SendMessage("ShowScores");
-		Host.Frame();
+		Program.Perform("toggle:ScoreToggle");
 		List<string> rows = Rows(board);
 		Assert.Equal(11, rows.Count);
 		Assert.Equal("1. 1011 9", rows[0]);
 		Assert.Equal("*13 150 3", rows[10]);
 
-		board.m_TypeToggle.SetToggleState(1);
-		board.gameObject.SendMessage("ShowScores");
-		Host.Frame();
+		Program.Perform("toggle:TypeToggle");
 		Assert.Empty(Rows(board));
 	}
 
