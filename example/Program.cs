@@ -217,7 +217,7 @@ public static class Program
 					tanks++;
 				}
 			}
-			shown.Add("lives " + lives + ", charge tanks " + tanks + ", wave " + game.m_Wave + ", state " + game.GetGameState());
+			shown.Add("lives " + lives + ", charge tanks " + tanks + ", wave " + game.m_Wave + ", shield " + (game.GetShield().GetShieldState() ? "up" : "down") + ", state " + game.GetGameState());
 		}
 		else
 		{

@@ -36,12 +36,12 @@ public static class Scenes
 		return go;
 	}
 
-	static UVAnimation Anim(string name)
+	static Anim Anim(string name)
 	{
-		return new UVAnimation(name, 4, 12, true);
+		return new Anim(name, 4, 12, true);
 	}
 
-	static PackedSprite Sprite(GameObject go, float width, float height, params UVAnimation[] anims)
+	static PackedSprite Sprite(GameObject go, float width, float height, params Anim[] anims)
 	{
 		PackedSprite sprite = go.AddComponent<PackedSprite>();
 		sprite.width = width;
@@ -229,7 +229,7 @@ public static class Scenes
 		}
 
 		GameObject cow = Prefab("SpaceCow");
-		Sprite(cow, 1.2f, 1f, Anim("idle"), Anim("target"), new UVAnimation("save", 8, 12, false));
+		Sprite(cow, 1.2f, 1f, Anim("idle"), Anim("target"), new Anim("save", 8, 12, false));
 		cow.AddComponent<SpaceCow>();
 		Prefabs["SpaceCow"] = cow;
 

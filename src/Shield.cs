@@ -22,6 +22,10 @@ public class Shield : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 	
+		AdriftGame.GameState eState = m_pGame.GetGameState();
+		if( eState == AdriftGame.GameState.GAME_PAUSED || eState == AdriftGame.GameState.GAME_TIPS_PAUSE )
+			return;
+
 		if( m_bShieldActive )
 		{
 			m_fShieldTime += Time.deltaTime;

@@ -233,7 +233,7 @@ public class EnemyTests
 		sat.SetState(AdriftGame.ObjectState.TOUCHED);
 		Host.Frame();
 		Assert.Equal(1, Scene.Count(sound));
-		Assert.Equal(sat.num_particles, sat.particleEmitter.particleCount);
+		Assert.Equal(sat.num_particles, sat.particleEmitter.particles.Length);
 		Particle[] beam = sat.particleEmitter.particles;
 		Assert.True((beam[0].position - sat.transform.position).magnitude < 1f);
 		Assert.True((beam[50].position - sat.target.transform.position).magnitude < (sat.transform.position - sat.target.transform.position).magnitude);
@@ -242,7 +242,7 @@ public class EnemyTests
 		Assert.False(sat.canTouch());
 		Assert.Equal(AdriftGame.ObjectState.ALIVE, sat.GetState());
 		Assert.Equal("satellite_off", sat.renderer.materials[0].name);
-		Assert.Equal(0, sat.particleEmitter.particleCount);
+		Assert.Empty(sat.particleEmitter.particles);
 		Assert.Equal("charge", game.m_Station.GetComponent<ParticleRenderer>().materials[0].name);
 
 		Scene.Finger(true, sat.transform.position);

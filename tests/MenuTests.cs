@@ -150,21 +150,18 @@ public class MenuTests
 
 	static string s_Server;
 
-	// The score server stand-in, started once on a free port of this machine.
-	static void ScoreServerRunning()
+	// A score server stand-in of its own for each test, on a free port of this machine.
+	static void NewScoreServer()
 	{
-		if (s_Server == null)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string port = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-			probe.Stop();
-			Thread thread = new Thread(() => ScoreServer.Main(new string[] { port }));
-			thread.IsBackground = true;
-			thread.Start();
-			s_Server = "http://127.0.0.1:" + port;
-			Thread.Sleep(300);
-		}
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string port = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
+		probe.Stop();
+		Thread thread = new Thread(() => ScoreServer.Main(new string[] { port }));
+		thread.IsBackground = true;
+		thread.Start();
+		s_Server = "http://127.0.0.1:" + port;
+		Thread.Sleep(300);
 		System.Environment.SetEnvironmentVariable("ADRIFT_SCORES_URL", s_Server);
 	}
 
@@ -207,7 +204,7 @@ public class MenuTests
 	[Fact]
 	public async System.Threading.Tasks.Task L2_OnlineScoresPostTheBestLocalScoreAndAppendThePlayersRankBelowTheList()
 	{
-		ScoreServerRunning();
+		NewScoreServer();
 		Scene.NewPrefs();
 		for (int i = 0; i < 12; i++)
 		{
@@ -231,7 +228,7 @@ public class MenuTests
 	[Fact]
 	public void L3_AfterAGameTheLeaderboardOpensOnItsTypeOnlineAndPostsItsScore()
 	{
-		ScoreServerRunning();
+		NewScoreServer();
 		Scene.NewPrefs();
 		HighScores.AddScore(AdriftGame.GameType.TIMED, 77, 5);
 		Leaderboard board = Board();

@@ -157,16 +157,27 @@ public class PlayTests
 		float alpha = shield.renderer.material.color.a;
 		Assert.True(alpha < 0.5f && Scene.Source("ShieldEarth").isPlaying);
 
-		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
-		Scene.Place(dropper, 0f, -6.5f);
+		Mech mech = Scene.Spawn<Mech>(game, "Mech");
+		Scene.Place(mech, 0f, -6.8f);
 		Scene.Run(0.1f);
-		Assert.True(dropper == null);
+		Assert.True(mech == null);
+		Assert.Equal(1, Scene.Count("sound ExplodeMech"));
 		Assert.Empty(Scene.All<PointText>());
 
 		Scene.Run(shield.m_ShieldDuration - 0.3f);
 		Assert.True(shield.GetShieldState() && shield.renderer.material.color.a > alpha);
 		Scene.Run(0.5f);
 		Assert.False(shield.GetShieldState() || shield.gameObject.active || Scene.Source("ShieldEarth").isPlaying);
+
+		// A pause does not run the shield's time down.
+		shield.SetShieldState(true);
+		Host.Broadcast("OnApplicationPause", true);
+		Scene.Run(shield.m_ShieldDuration + 1f);
+		Host.Broadcast("OnApplicationPause", false);
+		Scene.Run(0.1f);
+		Assert.True(shield.GetShieldState() && Scene.Source("ShieldEarth").isPlaying);
+		Scene.Run(shield.m_ShieldDuration + 0.2f);
+		Assert.False(shield.GetShieldState() || Scene.Source("ShieldEarth").isPlaying);
 
 		shield.SetPersistantState(true);
 		Scene.Run(shield.m_ShieldDuration + 1f);
@@ -189,7 +200,7 @@ public class PlayTests
 		Assert.True(Scene.Source("Laser").isPlaying);
 		Host.Broadcast("OnApplicationPause", false);
 		Host.Frame();
-		Assert.True(Scene.Source("ShieldEarth").isPlaying, string.Join(",", Host.Events) + " " + Scene.Source("ShieldEarth").loop);
+		Assert.True(Scene.Source("ShieldEarth").isPlaying);
 
 		sound.PlaySound(SoundManager.SoundTypes.TRACTOR_BEAM);
 		sound.PlaySound(SoundManager.SoundTypes.TRACTOR_BEAM);

@@ -48,7 +48,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Vector3 m_Size = Vector3.one;
-		public bool enabled = true;
 		Material[] m_Materials = { new Material("Default") };
 
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(m_Size, transform.lossyScale)); } }
@@ -127,8 +126,6 @@ namespace UnityEngine
 			get { return (Particle[])m_Particles.Clone(); }
 			set { m_Particles = (Particle[])value.Clone(); }
 		}
-
-		public int particleCount { get { return m_Particles.Length; } }
 
 		public void Emit(int count)
 		{

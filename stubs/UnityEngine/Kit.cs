@@ -17,7 +17,7 @@ public class KitElement : MonoBehaviour
 }
 
 // One named animation: its frame count, frames per second and whether it loops.
-public class UVAnimation
+public class Anim
 {
 	public string name;
 	public int frameCount = 1;
@@ -25,7 +25,7 @@ public class UVAnimation
 	public bool loop = true;
 	internal int m_Frame;
 
-	public UVAnimation(string name, int frameCount, float framerate, bool loop)
+	public Anim(string name, int frameCount, float framerate, bool loop)
 	{
 		this.name = name;
 		this.frameCount = frameCount;
@@ -42,7 +42,7 @@ public class PackedSprite : KitElement
 {
 	public float width = 1f;
 	public float height = 1f;
-	public UVAnimation[] animations = new UVAnimation[0];
+	public Anim[] animations = new Anim[0];
 
 	int m_CurAnim;
 	bool m_Animating = true;
@@ -62,11 +62,11 @@ public class PackedSprite : KitElement
 
 	public bool IsAnimating() { return m_Animating; }
 
-	public UVAnimation GetCurAnim() { return m_CurAnim < animations.Length ? animations[m_CurAnim] : null; }
+	public Anim GetCurAnim() { return m_CurAnim < animations.Length ? animations[m_CurAnim] : null; }
 
-	public UVAnimation GetAnim(string name)
+	public Anim GetAnim(string name)
 	{
-		foreach (UVAnimation anim in animations)
+		foreach (Anim anim in animations)
 		{
 			if (anim.name == name)
 			{
@@ -78,7 +78,7 @@ public class PackedSprite : KitElement
 
 	public void SetFramerate(float fps)
 	{
-		UVAnimation anim = GetCurAnim();
+		Anim anim = GetCurAnim();
 		if (anim != null)
 		{
 			anim.framerate = fps;
@@ -87,7 +87,7 @@ public class PackedSprite : KitElement
 
 	void Update()
 	{
-		UVAnimation anim = GetCurAnim();
+		Anim anim = GetCurAnim();
 		if (anim == null || !m_Animating || anim.framerate <= 0f)
 		{
 			return;
@@ -152,10 +152,9 @@ public class UIListItemContainer : MonoBehaviour
 	}
 }
 
-// Items are copies of a prefab, kept as children of the list in order, one below the other.
+// Items are copies of a prefab, kept as children of the list in order.
 public class UIScrollList : MonoBehaviour
 {
-	public float itemSpacing = 0.8f;
 	List<GameObject> m_Items = new List<GameObject>();
 
 	public int Count { get { return m_Items.Count; } }
@@ -164,7 +163,6 @@ public class UIScrollList : MonoBehaviour
 	{
 		GameObject item = (GameObject)Instantiate(prefab);
 		item.transform.parent = transform;
-		item.transform.localPosition = new Vector3(0f, -itemSpacing * m_Items.Count, 0f);
 		m_Items.Add(item);
 		return item.GetComponent<UIListItemContainer>();
 	}

@@ -42,6 +42,7 @@ namespace UnityEngine
 		}
 
 		public string text { get { return m_Task.IsCompletedSuccessfully ? m_Task.Result : ""; } }
-		public string error { get { return m_Task.IsFaulted ? m_Task.Exception.InnerException.Message : null; } }
+		// A request that timed out ends cancelled, not faulted: it has an error too.
+		public string error { get { return m_Task.IsCompletedSuccessfully ? null : m_Task.IsFaulted ? m_Task.Exception.InnerException.Message : "request timed out"; } }
 	}
 }
