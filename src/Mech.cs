@@ -39,9 +39,9 @@ public class Mech : MovingObject
 
         // Make sure that the final launch position is on screen
         if (m_StartPosition.x - fFinalLaunchDist < m_stScreenBounds.min.x)
-            fFinalLaunchDist = m_stScreenBounds.min.x + renderer.bounds.size.x;
+            fFinalLaunchDist = m_StartPosition.x - (m_stScreenBounds.min.x + renderer.bounds.size.x);
         else if (m_StartPosition.x + fFinalLaunchDist > m_stScreenBounds.max.x)
-            fFinalLaunchDist = m_stScreenBounds.max.x - renderer.bounds.size.x;
+            fFinalLaunchDist = m_stScreenBounds.max.x - renderer.bounds.size.x - m_StartPosition.x;
 
         // Calculate the Launch Period from distance and velocity
 

@@ -168,12 +168,14 @@ public class MovingObject : MonoBehaviour
                 start_y = m_stScreenBounds.max.y + m_pSprite.height/2.0f;
                 new_x = (m_stScreenBounds.max.x) / 3;
                 new_y = start_y;
-                //Position 0= Left; 1 = centerLeft; 2 = center; 3 = centerRight; 4 = Right
+                //Position 0 = upper left; 1 = bottom center; 2 = upper right; 3 = lower right; 4 = lower left
                 switch(position)
                 {
                 case 0: new_x = new_x * -1; new_y += ( m_pSprite.height ); break;//Upper left
-                case 1: new_x = 0; break;//lower left
-                case 2: new_x = new_x * 1; new_y += (m_pSprite.height ); break;//center
+                case 1: new_x = 0; break;//Bottom center
+                case 2: new_x = new_x * 1; new_y += (m_pSprite.height ); break;//Upper right
+                case 3: break;//Lower right
+                case 4: new_x = new_x * -1; break;//Lower left
                 default: break;
                 }
 

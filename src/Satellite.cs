@@ -270,9 +270,7 @@ public class Satellite : MovingObject {
 			particles[i].position = position;
 			particles[i].color = Color.white;
 			particles[i].energy = 1.0f;
-			// Sizes double every frame, so line particles keep growing for as long as charging
-			// lasts.
-			particles[i].size *= 2.0f;
+			particles[i].size = addsize;
 		}
 		
 		particleEmitter.particles = particles;

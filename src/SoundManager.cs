@@ -510,6 +510,10 @@ public class SoundManager : MonoBehaviour
 					obj.audio.Stop();
 				}
 			}
+			
+			// A paused loop reports not playing; dropping it from the paused list keeps it stopped.
+			if (type != SoundTypes.TRACTOR_BEAM || m_nTBPlayCount <= 0)
+				m_PausedSounds.RemoveAll(key => m_SoundObjects[key] == obj);
 		}
 	}
 	

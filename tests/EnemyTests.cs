@@ -238,7 +238,9 @@ public class EnemyTests
 		Assert.True((beam[0].position - sat.transform.position).magnitude < 1f);
 		Assert.True((beam[50].position - sat.target.transform.position).magnitude < (sat.transform.position - sat.target.transform.position).magnitude);
 
-		Scene.Run(sat.m_ChargeTime + 0.1f);
+		Scene.Run(2f);
+		Assert.All(sat.particleEmitter.particles, p => Assert.InRange(p.size, 0f, 6f));
+		Scene.Run(sat.m_ChargeTime - 1.9f);
 		Assert.False(sat.canTouch());
 		Assert.Equal(AdriftGame.ObjectState.ALIVE, sat.GetState());
 		Assert.Equal("satellite_off", sat.renderer.materials[0].name);

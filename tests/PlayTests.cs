@@ -258,7 +258,7 @@ public class PlayTests
 			{ -2.5f * w, t + 2 * h, 1.25f * w, t, 0, t + 4 * h, 2.5f * w, t + 2 * h, -1.25f * w, t },
 			{ -2 * m, t + 3 * h, -2 * m, t, 0, t, 2 * m, t, 2 * m, t + 3 * h },
 			{ -m, t, m, t, 0, t + 1.5f * h, m, t + 3 * h, -m, t + 3 * h },
-			{ -m, t + h, 0, t, m, t + h, m, t, m, t },
+			{ -m, t + h, 0, t, m, t + h, m, t, -m, t },
 		};
 		for (int pattern = 1; pattern <= 8; pattern++)
 		{
