@@ -2,12 +2,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game scene's objects (G1-G12), each put in play as the example's spawn action does.
+/// The game scene's objects, each put in play as the example's spawn action does.
 /// </summary>
 public class EnemyTests
 {
 	[Fact]
-	public void G1_CarrierCurvesToItsDropPointDropsOnceThenFallsToAChargedMiss()
+	public void CarrierCurvesToItsDropPointDropsOnceThenFallsToAChargedMiss()
 	{
 		AdriftGame game = Scene.Game();
 		Carrier carrier = Scene.Spawn<Carrier>(game, "Carrier");
@@ -39,7 +39,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G2_GroupCarriersTakeTheirSlotsDropInTurnAgainAndAgainThenRiseAway()
+	public void GroupCarriersTakeTheirSlotsDropInTurnAgainAndAgainThenRiseAway()
 	{
 		AdriftGame game = Scene.Game();
 		float maxX = game.GetScreenBounds(0).max.x;
@@ -76,7 +76,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G3_MechSlowsFromItsLaunchFallsUnderGravityStaysInsideTheSidesAndIsAChargedMiss()
+	public void MechSlowsFromItsLaunchFallsUnderGravityStaysInsideTheSidesAndIsAChargedMiss()
 	{
 		AdriftGame game = Scene.Game();
 		Mech mech = Scene.Spawn<Mech>(game, "Mech");
@@ -99,7 +99,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G4_DestroyedDropperSplitsIntoFrozenMinesButDiesWithoutMinesOnTheShield()
+	public void DestroyedDropperSplitsIntoFrozenMinesButDiesWithoutMinesOnTheShield()
 	{
 		AdriftGame game = Scene.Game();
 		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
@@ -121,7 +121,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G5_MineStopsAtItsLaunchDistanceThenHomesFasterAnimatedOnItsTarget()
+	public void MineStopsAtItsLaunchDistanceThenHomesFasterAnimatedOnItsTarget()
 	{
 		AdriftGame game = Scene.Game();
 		Mine mine = Scene.Spawn<Mine>(game, "Mine");
@@ -143,7 +143,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G6_MeteorCrossesToTheFarSideAndAMeteorFromAnAllyGrowsFromItsSpot()
+	public void MeteorCrossesToTheFarSideAndAMeteorFromAnAllyGrowsFromItsSpot()
 	{
 		AdriftGame game = Scene.Game();
 		Meteor meteor = Scene.Spawn<Meteor>(game, "Meteor");
@@ -165,7 +165,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G7_AllyFallsGrowingAndTiltingSwapsItsMaterialsOnceWhenTargetedAndDiesBelow()
+	public void AllyFallsGrowingAndTiltingSwapsItsMaterialsOnceWhenTargetedAndDiesBelow()
 	{
 		AdriftGame game = Scene.Game();
 		Ally ally = Scene.Spawn<Ally>(game, "Ally");
@@ -183,7 +183,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G8_AlienGrowsThenSplatsShowingItsSplatsThenSlidesAndFades()
+	public void AlienGrowsThenSplatsShowingItsSplatsThenSlidesAndFades()
 	{
 		AdriftGame game = Scene.Game();
 		AlienEject alien = Scene.Spawn<AlienEject>(game, "AlienEject");
@@ -201,7 +201,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G9_PortoletRisesGrowingShrinksNearItsTargetThenHangsFallsAndIsNotCharged()
+	public void PortoletRisesGrowingShrinksNearItsTargetThenHangsFallsAndIsNotCharged()
 	{
 		AdriftGame game = Scene.Game();
 		Portolet pod = Scene.Spawn<Portolet>(game, "Portolet");
@@ -225,7 +225,7 @@ public class EnemyTests
 	[InlineData("ChargeSatellite", "sound Charge")]
 	[InlineData("FreezeSatellite", "sound SatFreeze")]
 	[InlineData("DeathSatellite", "sound SatDeath")]
-	public void G10_TouchedSatelliteChargesAlongItsBeamThenDeactivates(string kind, string sound)
+	public void TouchedSatelliteChargesAlongItsBeamThenDeactivates(string kind, string sound)
 	{
 		AdriftGame game = Scene.Game();
 		Satellite sat = Scene.Spawn<Satellite>(game, kind);
@@ -253,7 +253,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G11_MissedAnimalsCostNothingASavedCowPlaysItsSaveAndAPigGoesAtOnce()
+	public void MissedAnimalsCostNothingASavedCowPlaysItsSaveAndAPigGoesAtOnce()
 	{
 		AdriftGame game = Scene.Game();
 		SpaceCow missed = Scene.Spawn<SpaceCow>(game, "SpaceCow");
@@ -275,7 +275,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G12_ShootingStarCrossesRightToLeftAndIsSwitchedOffAfterItsTrail()
+	public void ShootingStarCrossesRightToLeftAndIsSwitchedOffAfterItsTrail()
 	{
 		AdriftGame game = Scene.Game();
 		ShootingStar star = Scene.Spawn<ShootingStar>(game, "ShootingStar");

@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menus (M1-M7) and leaderboard (L1-L4) scenes, with buttons pressed as the GUI kit sends
-/// them: the method name to the scene's script.
+/// The menus and leaderboard scenes, with buttons pressed as the GUI kit sends them: the method
+/// name to the scene's script.
 /// </summary>
 public class MenuTests
 {
@@ -29,7 +29,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M1_FirstStartPlaysTheIntroMovieStoresItsKeyAndStartsAnArcadeGame()
+	public void FirstStartPlaysTheIntroMovieStoresItsKeyAndStartsAnArcadeGame()
 	{
 		Scene.NewPrefs();
 		Menus(0.05f);
@@ -41,7 +41,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M2_LaterStartsShowTheStoredSettingsAndSlideTheTitleAndButtonsIn()
+	public void LaterStartsShowTheStoredSettingsAndSlideTheTitleAndButtonsIn()
 	{
 		Settings(0.3f, 0.6f, 0);
 		MainMenu menu = Menus(0.05f);
@@ -61,7 +61,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M3_OptionsSetTheVolumesAndTipsAndQuittingSavesThemForTheNextStart()
+	public void OptionsSetTheVolumesAndTipsAndQuittingSavesThemForTheNextStart()
 	{
 		Settings(1f, 1f, 1);
 		MainMenu menu = Program.Open("menus").GetComponent<MainMenu>();
@@ -87,7 +87,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M4_StartButtonsTweenOutThenLoadTheirLevelWithTheGameTypeSaved()
+	public void StartButtonsTweenOutThenLoadTheirLevelWithTheGameTypeSaved()
 	{
 		string[,] starts = { { "StartArcade", "game", "0" }, { "StartTimed", "game", "1" }, { "StartBonus", "bonus", "0" }, { "StartLeaderBoard", "leaderboard", "0" } };
 		Settings(1f, 1f, 1);
@@ -105,7 +105,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M5_BuyingTheFullVersionIsAnsweredUnpaidAndNothingUnlocks()
+	public void BuyingTheFullVersionIsAnsweredUnpaidAndNothingUnlocks()
 	{
 		Settings(1f, 1f, 1);
 		MainMenu menu = Menus(0.05f);
@@ -117,7 +117,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M6_TheTitleGlowWobblesInScaleAlphaAndHeightWithinItsRanges()
+	public void TheTitleGlowWobblesInScaleAlphaAndHeightWithinItsRanges()
 	{
 		Settings(1f, 1f, 1);
 		MainMenu menu = Menus(1.1f);
@@ -136,7 +136,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M7_OffsetFromPlacesItsObjectOnceBelowTheOtherObjectsEdge()
+	public void OffsetFromPlacesItsObjectOnceBelowTheOtherObjectsEdge()
 	{
 		Settings(1f, 1f, 1);
 		MainMenu menu = Menus(0.05f);
@@ -186,7 +186,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void L1_LocalScoresOfTheChosenTypeAreListedBestFirst()
+	public void LocalScoresOfTheChosenTypeAreListedBestFirst()
 	{
 		Scene.NewPrefs();
 		HighScores.AddScore(AdriftGame.GameType.ARCADE, 50, 2);
@@ -202,7 +202,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public async System.Threading.Tasks.Task L2_OnlineScoresPostTheBestLocalScoreAndAppendThePlayersRankBelowTheList()
+	public async System.Threading.Tasks.Task OnlineScoresPostTheBestLocalScoreAndAppendThePlayersRankBelowTheList()
 	{
 		NewScoreServer();
 		Scene.NewPrefs();
@@ -226,7 +226,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void L3_AfterAGameTheLeaderboardOpensOnItsTypeOnlineAndPostsItsScore()
+	public void AfterAGameTheLeaderboardOpensOnItsTypeOnlineAndPostsItsScore()
 	{
 		NewScoreServer();
 		Scene.NewPrefs();
@@ -239,7 +239,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void L4_AnUnreachableServerBringsInTheErrorPanelBackReturnsAndQuitLoadsTheMenus()
+	public void AnUnreachableServerBringsInTheErrorPanelBackReturnsAndQuitLoadsTheMenus()
 	{
 		Scene.NewPrefs();
 		System.Environment.SetEnvironmentVariable("ADRIFT_SCORES_URL", "http://127.0.0.1:9");

@@ -3,13 +3,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Touching, firing, scoring, charges, the shield, sounds and the helpers of the game scene
-/// (G13-G21), and the rules they rest on.
+/// Touching, firing, scoring, charges, the shield, sounds and the helpers of the game scene, and
+/// the rules they rest on.
 /// </summary>
 public class PlayTests
 {
 	[Fact]
-	public void G13_AFingerMarksWhatItCrossesAndLiftingItFiresALaserPerTargetButNotAtSatellites()
+	public void AFingerMarksWhatItCrossesAndLiftingItFiresALaserPerTargetButNotAtSatellites()
 	{
 		AdriftGame game = Scene.Game();
 		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
@@ -46,7 +46,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G14_LaserHitsItsTargetDiesWithoutOneIsRemovedAfterItsTrailAndHitsNothingOnTheBonusLevel()
+	public void LaserHitsItsTargetDiesWithoutOneIsRemovedAfterItsTrailAndHitsNothingOnTheBonusLevel()
 	{
 		AdriftGame game = Scene.Game();
 		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
@@ -82,7 +82,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G15_HitsScoreValueTimesMultiplierAndThreeChargedMissesEndTheGameWithItsScoreRecorded()
+	public void HitsScoreValueTimesMultiplierAndThreeChargedMissesEndTheGameWithItsScoreRecorded()
 	{
 		Scene.NewPrefs();
 		PlayerPrefs.SetInt("GameValue", 1);
@@ -110,7 +110,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G16_ChargeRaisesTheShotLevelFreezeHoldsEverythingAndDeathHitsEverythingElse()
+	public void ChargeRaisesTheShotLevelFreezeHoldsEverythingAndDeathHitsEverythingElse()
 	{
 		AdriftGame game = Scene.Game();
 		ParticleRenderer particles = game.m_Station.GetComponent<ParticleRenderer>();
@@ -147,7 +147,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G17_ShieldFadesInHoldsFadesOutAndKillsWhatDipsBelowItForNothing()
+	public void ShieldFadesInHoldsFadesOutAndKillsWhatDipsBelowItForNothing()
 	{
 		AdriftGame game = Scene.Game();
 		Shield shield = game.GetShield();
@@ -185,7 +185,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G18_LoopsPauseAndResumeOneShotsFinishGameOverStopsLoopsTheBeamCountsAndVolumeClamps()
+	public void LoopsPauseAndResumeOneShotsFinishGameOverStopsLoopsTheBeamCountsAndVolumeClamps()
 	{
 		Scene.NewPrefs();
 		PlayerPrefs.SetFloat("SoundValue", 0.4f);
@@ -224,7 +224,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G19_PointTextRisesSwellsAndFadesAwayOrSinksWhenInverted()
+	public void PointTextRisesSwellsAndFadesAwayOrSinksWhenInverted()
 	{
 		AdriftGame game = Scene.Game();
 		MineDropper dropper = Scene.Spawn<MineDropper>(game, "MineDropper");
@@ -244,7 +244,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G20_SetPatternPlacesEachPatternsFivePositions()
+	public void SetPatternPlacesEachPatternsFivePositions()
 	{
 		AdriftGame game = Scene.Game();
 		Mech mech = game.AddObjectToScene(Scenes.Prefabs["Mech"], Vector3.zero).GetComponent<Mech>();
@@ -272,7 +272,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G21_SmoothRandomChangesLittleOverAFrameAndMuchOverLongerTimes()
+	public void SmoothRandomChangesLittleOverAFrameAndMuchOverLongerTimes()
 	{
 		Scene.Game();
 		Vector3 a = SmoothRandom.GetVector3(100f);
@@ -285,7 +285,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void G22_ANewGameSendsWaveOnesThreeObjectsAndWhenTheyAreClearedWaveTwoBringsFour()
+	public void ANewGameSendsWaveOnesThreeObjectsAndWhenTheyAreClearedWaveTwoBringsFour()
 	{
 		Scene.NewPrefs();
 		AdriftGame game = Scene.Start(false, true);
