@@ -47,7 +47,7 @@ public class AlienEject : MovingObject
 
 	private PackedSprite m_PackedSprite;
 
-	private Vector3 m_vScaleUp = new Vector3(0, 0, 0);
+	private Vector3 m_vScaleUp = Vector3.zero;
 
 	private void Start()
 	{
@@ -91,8 +91,8 @@ public class AlienEject : MovingObject
  		m_bFadeAlien = false;
 
  		// Spreads the scale speed by ±10% so aliens in one wave don't all land together.
- 		float fRaltiveSpeed = 0.9f + Random.value*0.2f;
- 		m_ScaleSpeed *= fRaltiveSpeed;
+ 		float fRelativeSpeed = 0.9f + Random.value*0.2f;
+ 		m_ScaleSpeed *= fRelativeSpeed;
 
  		// Scream is delayed a random 0 to 2000 before playing, which keeps a wave of aliens from
  		// screaming in unison.

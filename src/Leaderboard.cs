@@ -48,16 +48,16 @@ public class Leaderboard : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		int nSanta = HighScores.GetCameFrom();
-		if(nSanta >= 0)
+		int nCameFrom = HighScores.GetCameFrom();
+		if(nCameFrom >= 0)
 		{
-			if(nSanta == 1)
+			if(nCameFrom == 1)
 				m_TypeToggle.SetToggleState(1); // TIMED
 
 			m_ScoreToggle.SetToggleState(1); // ONLINE
 
 			HighScores highscore = GameObject.FindGameObjectWithTag("highscores").GetComponent<HighScores>();
-			HighScore got_from = highscore.GetHighestScoreOfType((AdriftGame.GameType)nSanta);
+			HighScore got_from = highscore.GetHighestScoreOfType((AdriftGame.GameType)nCameFrom);
 			if(got_from != null)
 			{
 				highscore.PostScore(got_from.m_Type, got_from.m_Score, got_from.m_Level, this);

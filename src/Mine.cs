@@ -134,12 +134,12 @@ public class Mine : MovingObject
 
         UpdateMovingObject();
 
-        Vector3 CurrDir = m_TargetPosSameZ - m_StartPosition;
+        Vector3 startDir = m_TargetPosSameZ - m_StartPosition;
         // Ratio of remaining to initial distance: 1 at launch end and 0 on arrival, so the frame
         // rate climbs from 10 toward 40 with defaults.
-        float fFrameRate = Mathf.Abs(vec.magnitude / CurrDir.magnitude);
-        float fFrameRateDiff = m_FPSStart + m_FPSVariance * Mathf.Abs(fFrameRate - 1.0f);
-        m_pSprite.SetFramerate(fFrameRateDiff);
+        float fDistanceRatio = Mathf.Abs(vec.magnitude / startDir.magnitude);
+        float fFrameRate = m_FPSStart + m_FPSVariance * Mathf.Abs(fDistanceRatio - 1.0f);
+        m_pSprite.SetFramerate(fFrameRate);
     }
 
     public Bounds GetBlastRect()
