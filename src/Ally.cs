@@ -17,7 +17,7 @@ public class Ally : MovingObject
 
 	private Vector3 m_StartPos;
 
-	Vector3 m_vScale = new Vector3(0,0,0);
+	Vector3 m_vScale = Vector3.zero;
 
 	private bool m_bTargeted;
 
@@ -28,8 +28,8 @@ public class Ally : MovingObject
 		float xpos = Random.Range(
 			m_stScreenBounds.min.x + renderer.bounds.size.x/2,
 			m_stScreenBounds.max.x - renderer.bounds.size.x/2);
-		// Spawns one full renderer height above the top edge (half height times two).
-		float ypos = m_stScreenBounds.max.y + renderer.bounds.size.y/2*2;
+		// Spawns one full renderer height above the top edge.
+		float ypos = m_stScreenBounds.max.y + renderer.bounds.size.y;
 
 		transform.position = new Vector3(xpos, ypos, transform.position.z);
 

@@ -63,7 +63,7 @@ public class Carrier : MovingObject
 	
 	private int m_nDrops;
 
-	private Vector3 m_OffAngles = new Vector3(0,0,0);
+	private Vector3 m_OffAngles = Vector3.zero;
 
 	private void Start()
 	{
@@ -101,7 +101,7 @@ public class Carrier : MovingObject
 
 				m_fMoveSpeed = m_pGame.CalcSpeed(m_MoveSpeedMin, m_MoveSpeedVariance);
 
-				m_nNumChildren = (int)Mathf.RoundToInt(m_pGame.CalcSpeed(m_SpawnChildrenMin, m_SpawnChildrenVariance) );
+				m_nNumChildren = Mathf.RoundToInt(m_pGame.CalcSpeed(m_SpawnChildrenMin, m_SpawnChildrenVariance) );
 
 				float xdrop = Random.Range(
 					m_stScreenBounds.min.x + m_pSprite.width/2 + 2,
@@ -144,13 +144,13 @@ public class Carrier : MovingObject
 
 			m_fMoveSpeed = m_pGame.CalcSpeed(m_MoveSpeedMin, m_MoveSpeedVariance);
 
-			m_nNumChildren = (int)Mathf.RoundToInt(m_pGame.CalcSpeed(m_SpawnChildrenMin, m_SpawnChildrenVariance) );
+			m_nNumChildren = Mathf.RoundToInt(m_pGame.CalcSpeed(m_SpawnChildrenMin, m_SpawnChildrenVariance) );
 
 			// Carriers placed by a pattern shift 1.55 left and aim 9 straight below, so the asin
 			// term is zero.
-			Vector3 vFlip = transform.position;
-			vFlip.x -= 1.55f;
-			transform.position = vFlip;
+			Vector3 vShifted = transform.position;
+			vShifted.x -= 1.55f;
+			transform.position = vShifted;
 			
 			float xdrop = transform.position.x;
 			float ydrop = transform.position.y-9f;

@@ -10,8 +10,7 @@ public class LivesGUI : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GameObject[] aLives = { m_Life_1, m_Life_2, m_Life_3 };
-        m_aLives = aLives;
+        m_aLives = new GameObject[] { m_Life_1, m_Life_2, m_Life_3 };
     }
 
     // Update is called once per frame

@@ -49,11 +49,10 @@ public class Mech : MovingObject
         m_fLaunchTime = Time.time;
 
         // Set the Deceleration
-        float nAngle = Random.Range(20.0f, 160.0f);
-        // The angle is in degrees from 20 to 160, so vertical velocity is always upward;
-        // 0.0174532925 converts degrees to radians.
-        velocity.x = m_LaunchVelocity * Mathf.Cos(nAngle * 0.0174532925f);
-        velocity.y = m_LaunchVelocity * Mathf.Sin(nAngle * 0.0174532925f);
+        float fAngle = Random.Range(20.0f, 160.0f);
+        // The angle is in degrees from 20 to 160, so vertical velocity is always upward.
+        velocity.x = m_LaunchVelocity * Mathf.Cos(fAngle * Mathf.Deg2Rad);
+        velocity.y = m_LaunchVelocity * Mathf.Sin(fAngle * Mathf.Deg2Rad);
 
         // Deceleration sized so velocity reaches zero after exactly one launch period, e.g. speed
         // 1 over period 1.5 gives -0.667 per second.
@@ -96,8 +95,8 @@ public class Mech : MovingObject
 
 					// Starts idle at a random frame so mechs spawned together do not animate in
 					// step.
-					int nTemp = (int)((m_pSprite.GetAnim("idle").GetFrameCount() - 1) * Random.value);
-					m_pSprite.PlayAnim(MechSpriteAnimIdle, nTemp);
+					int nStartFrame = (int)((m_pSprite.GetAnim("idle").GetFrameCount() - 1) * Random.value);
+					m_pSprite.PlayAnim(MechSpriteAnimIdle, nStartFrame);
                 }
 
                 Move();

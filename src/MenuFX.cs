@@ -24,9 +24,9 @@ public class MenuFX : MonoBehaviour
 	{
 		m_PackedSprite = m_TitleGlow.GetComponent<PackedSprite>();
 		
-		m_Scale = new Vector3(m_TitleGlow.transform.localScale.x, m_TitleGlow.transform.localScale.y, m_TitleGlow.transform.localScale.z);
+		m_Scale = m_TitleGlow.transform.localScale;
 		
-		m_Pos = new Vector3(m_TitleGlow.transform.localPosition.x, m_TitleGlow.transform.localPosition.y, m_TitleGlow.transform.localPosition.z);
+		m_Pos = m_TitleGlow.transform.localPosition;
 	}
 	
 	// Update is called once per frame

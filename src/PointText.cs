@@ -21,8 +21,8 @@ public class PointText : MonoBehaviour
 	{
 		m_TimePassed = 0;
 		
-		m_vScale = new Vector3(1,1,1);
-		m_vMove = new Vector3(0,0,0);
+		m_vScale = Vector3.one;
+		m_vMove = Vector3.zero;
 		
 		m_SpriteText = gameObject.GetComponent<SpriteText>();
 		m_SpriteColor = m_SpriteText.Color;

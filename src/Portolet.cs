@@ -184,7 +184,7 @@ public class Portolet : MovingObject {
 			}
 			else if( transform.localScale.x > 1.0f )
 			{
-				transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );	
+				transform.localScale = Vector3.one;	
 			}
 		}
 		break;
@@ -235,7 +235,7 @@ public class Portolet : MovingObject {
 			{
 				velocity.y = 0;
 				acceleration.y = m_fFallVel;
-				transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );
+				transform.localScale = Vector3.one;
 			}
 		}
 	}

@@ -27,21 +27,12 @@ public class Satellite : MovingObject {
 	
 	public Light startLight;
 	public Light endLight;
-	private Vector3 m_poffset = new Vector3(
-		0.0f,
-		0.0f,
-		0.0f);
+	private Vector3 m_poffset = Vector3.zero;
 
 	private Perlin m_Noise;
 	private Particle[] particles;
-	private Vector3 deathPosLeft = new Vector3(
-		0.0f,
-		0.0f,
-		0.0f);
-	private Vector3 deathPosRight = new Vector3(
-		0.0f,
-		0.0f,
-		0.0f);
+	private Vector3 deathPosLeft = Vector3.zero;
+	private Vector3 deathPosRight = Vector3.zero;
 
 	private float m_fChargeTimeLeft;
 	public float m_ChargeTime = 3.0f;
@@ -236,7 +227,7 @@ public class Satellite : MovingObject {
 		for(int i = 0; i < vstep; i++) {
 			// p runs from 0 at the satellite to just under 1 at the target, so the noise offset is
 			// zero at the satellite and widest near the target.
-			float p = (float)i / (float)vstep;
+			float p = (float)i / vstep;
 			Vector3 position = Vector3.Lerp(startpos, target.transform.position, p);
 			m_poffset.x = m_Noise.Noise(noise_time_x + position.x, noise_time_x + position.y, noise_time_x + position.z);
 			m_poffset.y = m_Noise.Noise(noise_time_y + position.x, noise_time_y + position.y, noise_time_y + position.z);
@@ -261,7 +252,7 @@ public class Satellite : MovingObject {
 		float addsize = 1.0f + 5.0f * Random.value;
 		
 		for(int i = vstep; i < particles.Length; i++) {
-			float p = (float)(i - vstep) / (float)(particles.Length - vstep);
+			float p = (float)(i - vstep) / (particles.Length - vstep);
 			Vector3 position = Vector3.Lerp(deathPosLeft, deathPosRight, p);
 			m_poffset.x = 0.0f;
 			m_poffset.y = m_Noise.Noise(noise_time_y + position.x, noise_time_y + position.y, noise_time_y + position.z);

@@ -43,22 +43,20 @@ public class Station : MonoBehaviour
 	
 	public void SetChargeType( Satellite.SatelliteType type )
 	{
-		Material[] newMaterials = m_StationParticleMaterials;
-		
 		// A satellite type not listed leaves the single slot null.
 		Material[] materialUsed = new Material[1];
 		switch (type)
 		{
 		case Satellite.SatelliteType.CHARGE:
-			materialUsed[0] = newMaterials[0];
+			materialUsed[0] = m_StationParticleMaterials[0];
 			break;
 		
 		case Satellite.SatelliteType.DEATH:
-			materialUsed[0] = newMaterials[1];
+			materialUsed[0] = m_StationParticleMaterials[1];
 			break;
 		
 		case Satellite.SatelliteType.FREEZE:
-			materialUsed[0] = newMaterials[2];
+			materialUsed[0] = m_StationParticleMaterials[2];
 			break;
 		}
 		
